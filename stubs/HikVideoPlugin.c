@@ -10,9 +10,8 @@
 typedef struct Device
 {
     int index;
-    int lan;            /* 玩具IPC, 智能AP */
     char address[256];  /* IP, 域名, DDNS 或序列号 */
-    char port[16];
+    char port[16];      /* 仅玩具IPC, 智能AP */
     char chanNo[64];
     char alarmTime[64];
     int preview;
@@ -47,13 +46,12 @@ static void forget(int iIndex)
     }
 }
 
-static Device *keep(int iIndex, int lan, const char *address, const char *port, const char *szChanNo,
+static Device *keep(int iIndex, const char *address, const char *port, const char *szChanNo,
                     const char *szAlarmTime, int bSecretKey)
 {
     Device *d = calloc(1, sizeof *d);
     forget(iIndex);
     d->index = iIndex;
-    d->lan = lan;
     snprintf(d->address, sizeof d->address, "%s", address);
     snprintf(d->port, sizeof d->port, "%s", port);
     snprintf(d->chanNo, sizeof d->chanNo, "%s", text(szChanNo));
@@ -70,7 +68,7 @@ int HVP_SetInfo(const char *szAddress, const char *szAlarmTime, const char *szSe
     const char *device = text(bFlag ? szSerial : szAddress);
     if (!*device)
         return 0;
-    keep(iIndex, 0, device, "", szChanNo, szAlarmTime, bSecretKey)->autoTalk = bAutoTalk;
+    keep(iIndex, device, "", szChanNo, szAlarmTime, bSecretKey)->autoTalk = bAutoTalk;
     return 1;
 }
 
@@ -79,7 +77,7 @@ int HVP_SetLanDeviceInfo(const char *szAddress, const char *sPort, const char *s
 {
     if (!*text(szAddress) || !*text(sPort))
         return 0;
-    keep(iIndex, 1, szAddress, sPort, szChanNo, szAlarmTime, bSecretKey)->preview = bFlag;
+    keep(iIndex, szAddress, sPort, szChanNo, szAlarmTime, bSecretKey)->preview = bFlag;
     return 1;
 }
 
@@ -95,8 +93,8 @@ int HVP_ShowVideoPlugin(void *hWnd, int iIndex, int iType, int bChanList, int is
     printf("HikVideoPlugin stand-in: window %p, index %d, mode %d (%s), %s %s%s%s, channel %s, alarm time %s, "
            "encrypted %s, %sdevice list %s, talk %s, auto talk %s\n",
            hWnd, iIndex, iType, iType == 0 ? "SDK decoding" : "stream by callback",
-           d->lan ? "LAN device" : "device", d->address, *d->port ? ":" : "", d->port, d->chanNo, d->alarmTime,
-           d->secretKey ? "yes" : "no", d->lan ? (d->preview ? "preview on, " : "preview off, ") : "",
+           *d->port ? "LAN device" : "device", d->address, *d->port ? ":" : "", d->port, d->chanNo, d->alarmTime,
+           d->secretKey ? "yes" : "no", *d->port ? (d->preview ? "preview on, " : "preview off, ") : "",
            bChanList ? "shown" : "hidden", isTalk ? "on" : "off", d->autoTalk ? "on" : "off");
     fflush(stdout);
     return 0;
