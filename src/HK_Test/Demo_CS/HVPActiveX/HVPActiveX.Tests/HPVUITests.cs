@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -80,16 +81,26 @@ namespace HVPActiveX.Tests
         }
 
         [Fact]
-        public void SafeForScriptingWithUntrustedCallerAndData()
+        public void SafeForUntrustedCallerThroughIDispatchAndDataThroughPersistenceOnly()
         {
             Hosted(ui =>
             {
+                IObjectSafety safety = ui;
+                Guid dispatch = new Guid("00020400-0000-0000-C000-000000000046");
+                Guid propertyBag = new Guid("37D84F60-42CB-11CE-8135-00AA004BB851");
+                Guid unknown = new Guid("00000000-0000-0000-C000-000000000046");
+                int caller = IObjectSafetyEnums.INTERFACESAFE_FOR_UNTRUSTED_CALLER;
+                int data = IObjectSafetyEnums.INTERFACESAFE_FOR_UNTRUSTED_DATA;
                 int supported;
                 int enabled;
-                ((IObjectSafety)ui).GetInterfaceSafetyOptions(0, out supported, out enabled);
-                int safe = IObjectSafetyEnums.INTERFACESAFE_FOR_UNTRUSTED_CALLER | IObjectSafetyEnums.INTERFACESAFE_FOR_UNTRUSTED_DATA;
-                Assert.Equal(safe, supported);
-                Assert.Equal(safe, enabled);
+                safety.GetInterfaceSafetyOptions(ref dispatch, out supported, out enabled);
+                Assert.Equal(caller | data, supported);
+                Assert.Equal(caller, enabled);
+                safety.GetInterfaceSafetyOptions(ref propertyBag, out supported, out enabled);
+                Assert.Equal(data, enabled);
+                safety.SetInterfaceSafetyOptions(ref dispatch, caller, caller);
+                Assert.Equal(unchecked((int)0x80004005), Assert.Throws<COMException>(() => safety.SetInterfaceSafetyOptions(ref dispatch, data, data)).ErrorCode);
+                Assert.Equal(unchecked((int)0x80004002), Assert.Throws<COMException>(() => safety.GetInterfaceSafetyOptions(ref unknown, out supported, out enabled)).ErrorCode);
             });
         }
 

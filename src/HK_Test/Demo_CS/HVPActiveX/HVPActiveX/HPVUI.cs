@@ -187,15 +187,32 @@ namespace HVPActiveX
         /// <summary>
         /// 接口安全机制
         /// </summary>
-        public void GetInterfaceSafetyOptions(int riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
+        public void GetInterfaceSafetyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
         {
             pdwSupportedOptions = INTERFACESAFE_FOR_UNTRUSTED_CALLER | INTERFACESAFE_FOR_UNTRUSTED_DATA;
-            pdwEnabledOptions = INTERFACESAFE_FOR_UNTRUSTED_CALLER | INTERFACESAFE_FOR_UNTRUSTED_DATA;
+            if (riid == new Guid(_IID_IDispatch) || riid == new Guid(_IID_IDispatchEx))
+            {
+                pdwEnabledOptions = _fSafeForScripting ? INTERFACESAFE_FOR_UNTRUSTED_CALLER : 0;
+            }
+            else if (riid == new Guid(_IID_IPersistStorage) || riid == new Guid(_IID_IPersistStream) || riid == new Guid(_IID_IPersistPropertyBag))
+            {
+                pdwEnabledOptions = _fSafeForInitializing ? INTERFACESAFE_FOR_UNTRUSTED_DATA : 0;
+            }
+            else
+            {
+                throw new COMException("不支持的接口", E_NOINTERFACE);
+            }
         }
 
-        public void SetInterfaceSafetyOptions(int riid, int pdwSupportedOptions, int pdwEnabledOptions)
+        public void SetInterfaceSafetyOptions(ref Guid riid, int pdwSupportedOptions, int pdwEnabledOptions)
         {
-        
+            int iSupported;
+            int iEnabled;
+            GetInterfaceSafetyOptions(ref riid, out iSupported, out iEnabled);
+            if ((pdwSupportedOptions & pdwEnabledOptions & ~iEnabled) != 0)
+            {
+                throw new COMException("不安全的选项", E_FAIL);
+            }
         }
     }
 
@@ -210,8 +227,8 @@ namespace HVPActiveX
     InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IObjectSafety
     {
-        void GetInterfaceSafetyOptions(int riid, out int pdwSupportedOptions, out int pdwEnabledOptions);
-        void SetInterfaceSafetyOptions(int riid, int pdwSupportedOptions, int pdwEnabledOptions);
+        void GetInterfaceSafetyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions);
+        void SetInterfaceSafetyOptions(ref Guid riid, int pdwSupportedOptions, int pdwEnabledOptions);
     }
     #endregion
 }
