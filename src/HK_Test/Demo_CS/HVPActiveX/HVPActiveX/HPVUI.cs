@@ -147,7 +147,7 @@ namespace HVPActiveX
                 MessageBox.Show(strMsg);
 			}
 
-            return true;
+            return false;
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace HVPActiveX
                 string strMsg = exp.ToString();
                 MessageBox.Show(strMsg);
             }
-            return true;
+            return false;
         }
 
          #endregion
