@@ -143,8 +143,7 @@ namespace HVPActiveX
             }
 			catch (System.Exception exp)
 			{
-			    string strMsg = exp.ToString();
-                MessageBox.Show(strMsg);
+			    MessageBox.Show(exp.ToString());
 			}
 
             return false;
@@ -177,8 +176,7 @@ namespace HVPActiveX
             }
             catch (System.Exception exp)
             {
-                string strMsg = exp.ToString();
-                MessageBox.Show(strMsg);
+                MessageBox.Show(exp.ToString());
             }
             return false;
         }
